@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of animal an Animals asset describes.
+/// </summary>
+public enum Animal
+{
+    Cow, Sheep, Chicken
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Group an Animals asset belongs to.
+/// </summary>
+public enum AnimalType
+{
+    Livestock, Poultry
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Level of an Employees asset.
+/// </summary>
+public enum EmployeeLevel
+{
+    One, Two, Three
+}

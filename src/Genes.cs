@@ -1,0 +1,7 @@
+/// <summary>
+/// Gene kind of a Crops asset.
+/// </summary>
+public enum Genes
+{
+    Normal, Hybrid
+}

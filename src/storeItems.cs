@@ -1,0 +1,7 @@
+/// <summary>
+/// Category of a StoreItem asset.
+/// </summary>
+public enum storeItems
+{
+    Food, Seeds
+}
