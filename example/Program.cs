@@ -159,7 +159,7 @@ public static partial class FarmHost
             if (typeof(Component).IsAssignableFrom(type)) return Named(word).GetComponents<Component>().First(type.IsInstanceOfType);
             if (type.IsEnum) return Enum.Parse(type, word);
         }
-        if (value is IEnumerable items && type != typeof(string))
+        if (value is IEnumerable items && !(value is string))
         {
             System.Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
             var list = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(element));

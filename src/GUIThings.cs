@@ -16,7 +16,12 @@ public class GUIThings : MonoBehaviour
     [Header("UI State Flags")]
     private bool InventoryOpen;
     public bool AddToInventory;
-    public bool GUIActive;
+    /// <summary>
+    /// Also true while the inventory is open, so Select's per-frame resets don't let the player
+    /// walk or look around behind the panel.
+    /// </summary>
+    public bool GUIActive { get => guiActive || InventoryOpen; set => guiActive = value; }
+    bool guiActive;
     public bool ResetPOVBool;
     public bool ResetPOVScene;
 
