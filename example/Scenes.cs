@@ -71,8 +71,8 @@ public static partial class FarmHost
             var stages = Enumerable.Range(0, 4).Select(i => Prefab(name + i)).ToArray();
             Asset<Crops>(name, new { cost, GrowTime = 5f, tag = name, sellItem = assets[name], Prefabs = stages });
         }
-        foreach (int level in new[] { 1, 2, 3 })
-            Asset<Objects>("Barn" + level, new { cost = new[] { 100f, 300f, 100000f }[level - 1], BuildTime = (float)level, Prefab = Prefab("Barn" + level, "BarnFirst", V(6, 4, 6), Barn, true) });
+        foreach ((int level, float cost, float time) in new[] { (1, 100f, 2f), (2, 300f, 3f), (3, 100000f, 0f) })
+            Asset<Objects>("Barn" + level, new { cost, BuildTime = time, Prefab = Prefab("Barn" + level, "BarnFirst", V(6, 4, 6), Barn, true) });
         foreach ((string name, float cost, Level level, string item, Food food, string work) in new[]
             { ("Cow", 100f, Level.One, "Milk", hay, "Milk"), ("Sheep", 80f, Level.Two, "Wool", hay, "Shear"), ("Chicken", 40f, Level.One, "Egg", grain, "Collect") })
         {
@@ -100,9 +100,9 @@ public static partial class FarmHost
         UnityEngine.EngineHost.RegisterScene(0, "Menu", BuildMenu);
         UnityEngine.EngineHost.RegisterScene(1, "Main", BuildMain);
         UnityEngine.EngineHost.RegisterScene(2, "Animals", BuildAnimals);
-        UnityEngine.EngineHost.RegisterScene(3, "Auction", () => Add<Camera>(Obj("Camera", at: V(0, 1.5f, -5), tag: "MainCamera")));
+        UnityEngine.EngineHost.RegisterScene(3, "Auction", () => Seat(V(0, 1.5f, -5)));
         UnityEngine.EngineHost.RegisterScene(4, "Fields", BuildFields);
-        UnityEngine.EngineHost.RegisterScene(5, "Store", () => Add<Camera>(Obj("Camera", tag: "MainCamera")));
+        UnityEngine.EngineHost.RegisterScene(5, "Store", () => Seat(V(0, 0, 0)));
         UnityEngine.EngineHost.RegisterScene(6, "Tutorial", BuildTutorial);
     }
 
@@ -126,7 +126,19 @@ public static partial class FarmHost
     {
         Obj("Ground", at: V(0, -0.5f, 0), scale: V(200, 1, 200), layer: Ground, box: true);
         Obj("ExitDoor", at: door, scale: doorScale, layer: Exit, box: true);
-        return (Obj("MainBarn", at: V(0, 0, 10), yaw: 180), Obj("ResetPOV"));
+        return Spots();
+    }
+
+    static (GameObject, GameObject) Spots() => (Obj("MainBarn", at: V(0, 0, 10), yaw: 180), Obj("ResetPOV"));
+
+    /// <summary>
+    /// A scene seen through one camera: the player is Select only, as in Fields, since Select
+    /// clears the prompt in these scenes and GUIThings takes the scene's Select on every trip.
+    /// </summary>
+    static void Seat(Vector3 cameraAt)
+    {
+        var camera = Add<Camera>(Obj("Camera", at: cameraAt, tag: "MainCamera"));
+        Selector(Obj("Player"), camera, Object.FindObjectOfType<GUIThings>(), Spots());
     }
 
     static Select Rig(int scene, GUIThings gui, (GameObject, GameObject) spots)
@@ -171,7 +183,7 @@ public static partial class FarmHost
         Obj("PlaceUI", Obj("Inventory", c, active: false).transform);
         Obj("MoveScenes", c, active: false);
         Add<CanvasGroup>(Obj("FadeStart", c));
-        Add<CanvasGroup>(Obj("BlackScreen", c));
+        Add<CanvasGroup>(Obj("BlackScreen", c), new { alpha = 0f });
         Obj("ExitButton", c, active: false);
         var pause = Obj("PauseMenu", c, active: false);
         Obj("PauseButtons", pause.transform);

@@ -194,6 +194,8 @@ public class Auction : MonoBehaviour
         else if (auctionRoster.Count <= 0 && newAnimal == true)
         {
             FillAuctionRoster();
+            // The next lot starts now, or the closed lot would be settled again next frame.
+            StartCoroutine(StartAgainCoroutine());
         }
         
     }

@@ -239,16 +239,17 @@ public class GUIThings : MonoBehaviour
     
    /// <summary>
    /// Runs every frame while ResetPOVBool is true, and FadeInAndOut only clears it after roughly
-   /// three seconds, so several fades can be started at once.
+   /// three seconds, so the fade is started only when none is running.
    /// </summary>
    private void ResetPOV()
     {
        if (ResetPOVBool)
        {
-            StartCoroutine(FadeInAndOut());
+            if (!fadeRunning) StartCoroutine(FadeInAndOut());
             GUIActive = true;
        }
     }
+    bool fadeRunning;
     /*Scene Changing Things*/
     public void SwitchToHome()
     {
@@ -400,6 +401,7 @@ public class GUIThings : MonoBehaviour
     /*IEnumerators*/
     IEnumerator FadeInAndOut()
     {
+        fadeRunning = true;
         CanvasGroup canvasGroup = BlackScreen.GetComponent<CanvasGroup>();
         float duration = 1.0f; // Fading duration
         float targetAlpha = 1.0f; // Target alpha for fading to black
@@ -431,6 +433,7 @@ public class GUIThings : MonoBehaviour
         }
 
         ResetPOVBool = false;
+        fadeRunning = false;
 
         yield return new WaitForSeconds(4);      
     }

@@ -267,6 +267,8 @@ namespace UnityEngine
             if (active == scene) active = loaded[0];
         }
 
+        static Dictionary<FieldInfo, object> initialStatics;
+
         /// <summary>Empties the world and sets the scripts' static fields back, as a fresh start of play does.</summary>
         internal static void Reset()
         {
@@ -287,12 +289,17 @@ namespace UnityEngine
             Random.rng = new System.Random(0);
             SceneManager.Clear();
             Application.Clear();
-            foreach (System.Type t in typeof(World).Assembly.GetTypes().Where(t => t.Namespace == null && typeof(Object).IsAssignableFrom(t)))
+            if (initialStatics == null)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                t.TypeInitializer?.Invoke(null, null);
+                initialStatics = new Dictionary<FieldInfo, object>();
+                foreach (System.Type t in typeof(World).Assembly.GetTypes().Where(t => t.Namespace == null && typeof(Object).IsAssignableFrom(t)))
+                {
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = f.GetValue(null);
+                }
             }
+            foreach (KeyValuePair<FieldInfo, object> field in initialStatics) field.Key.SetValue(null, field.Value);
         }
     }
 
