@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -7,7 +9,7 @@ using Xunit;
 /// <summary>Drives the game through the host's command runner, as a player types commands.</summary>
 public abstract class HostTest
 {
-    /// <summary>Starts at the main menu and runs the given lines; returns what the last one printed.</summary>
+    /// <summary>Runs the given lines; returns what the last one printed.</summary>
     protected static string Play(params string[] lines)
     {
         string output = "";
@@ -22,11 +24,48 @@ public abstract class HostTest
     protected static float[] Vector(string obj, string member) =>
         Array.ConvertAll(Get(obj, member).Trim('(', ')').Split(", "), s => float.Parse(s, CultureInfo.InvariantCulture));
 
+    protected static GUIThings Gui => UnityEngine.Object.FindObjectOfType<GUIThings>();
+
     /// <summary>A fresh game at the main menu, then Start Game: the Main scene with money 1000.</summary>
     protected static void StartGame()
     {
         FarmHost.Start(0);
         Play("call Menu StartGame", "wait 1");
+    }
+
+    /// <summary>The hover text while KEY is still held after the given seconds; then KEY is let go.</summary>
+    protected static string Holding(KeyCode key, float seconds)
+    {
+        EngineHost.SetKey(key, true);
+        Play("wait " + seconds.ToString(CultureInfo.InvariantCulture));
+        string text = Get("HoverText", "text");
+        EngineHost.SetKey(key, false);
+        Play("wait 0.02");
+        return text;
+    }
+
+    /// <summary>At the auction, bids whenever outbid on the named lots until each is won.</summary>
+    protected static void WinLots(params string[] animals)
+    {
+        for (int i = 0; i < 400 && !animals.All(a => Gui.inventoryAnimals.Exists(x => x.Name == a)); i++)
+        {
+            string lot = Get("LotName", "text");
+            if (animals.Contains(lot) && Get("Canvas", "winningBet") == "False" && Get("LotCost", "text") != "SOLD")
+                Play("call Canvas OnButtonPress");
+            Play("wait 0.5");
+        }
+        Assert.All(animals, a => Assert.Contains(Gui.inventoryAnimals, x => x.Name == a));
+    }
+
+    /// <summary>Wins the named animals, buys the named food at the store and goes to the animals.</summary>
+    protected static void StockAnimals(string[] animals, params string[] food)
+    {
+        StartGame();
+        Play("call Canvas SwitchToAuction", "wait 5");
+        WinLots(animals);
+        Play("call Canvas SwitchToStore", "wait 5");
+        foreach (string item in food) Play("call Canvas GetFood " + item);
+        Play("call Canvas SwitchToAnimals", "wait 5");
     }
 }
 

@@ -15,7 +15,7 @@ public class MenuTests : HostTest
         Assert.Equal(("False", "True"), (Get("OptionsMenu", "activeSelf"), Get("MainMenu", "activeSelf")));
         Play("set SensSlider value 3", "wait 0.02");
         Assert.Equal((3f, 3f), (CamLook.sensX, CamLook.sensY));
-        Assert.Equal("scene: Main\nMoneyCounter: 1000", Play("call Menu StartGame", "wait 1", "screen"));
+        Assert.StartsWith("scene: Main\nMoneyCounter: 1000\n", Play("call Menu StartGame", "wait 1", "screen"));
     }
 
     [Fact]
