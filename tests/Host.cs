@@ -24,6 +24,10 @@ public abstract class HostTest
     protected static float[] Vector(string obj, string member) =>
         Array.ConvertAll(Get(obj, member).Trim('(', ')').Split(", "), s => float.Parse(s, CultureInfo.InvariantCulture));
 
+    /// <summary>An asset the host made, by name.</summary>
+    protected static T Asset<T>(string name) where T : Item =>
+        (T)((System.Collections.IDictionary)typeof(FarmHost).GetField("assets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null))[name];
+
     protected static GUIThings Gui => UnityEngine.Object.FindObjectOfType<GUIThings>();
 
     /// <summary>A fresh game at the main menu, then Start Game: the Main scene with money 1000.</summary>
