@@ -27,7 +27,16 @@ public class AuctionTests : HostTest
         float money = Gui.money;
         Play("wait 2");
         Assert.Equal("Sheep", Get("LotName", "text"));
-        for (int i = 0; i < 400 && !Get("Canvas", "auctionRoster").StartsWith("1 "); i++) Play("wait 0.5");
+        bool counted = false;
+        for (int i = 0; i < 400 && !Get("Canvas", "auctionRoster").StartsWith("1 "); i++)
+        {
+            Play("wait 0.5");
+            string left = Get("LotCountdown", "text");
+            if (left == "") continue;
+            counted = true;
+            Assert.Equal(int.Parse(left), Mathf.FloorToInt(8 - Number("Canvas", "timer") + 0.02f));
+        }
+        Assert.True(counted);
         Assert.Equal(money, Gui.money);
         for (int i = 0; i < 400 && !Get("Canvas", "auctionRoster").StartsWith("3 "); i++) Play("wait 0.5");
         Assert.Equal(("3", 1), (Get("Canvas", "auctionRoster").Substring(0, 1), Gui.inventoryAnimals.Count));

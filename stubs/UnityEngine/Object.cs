@@ -88,6 +88,7 @@ namespace UnityEngine
             List<Behaviour> before = World.LiveBehaviours(this);
             active = value;
             World.Changed(before, World.LiveBehaviours(this));
+            if (!value) World.StopRoutines();
         }
 
         public bool CompareTag(string tag) => this.tag == tag;

@@ -150,6 +150,9 @@ namespace UnityEngine
             if (Advance(routine)) routines.Add(routine);
         }
 
+        /// <summary>Coroutines end when their object is destroyed or made inactive.</summary>
+        internal static void StopRoutines() => routines.RemoveAll(r => r.owner == null || !r.owner.gameObject.activeInHierarchy);
+
         static bool Advance(Routine r)
         {
             try
@@ -185,11 +188,9 @@ namespace UnityEngine
                 Physics.Step(Time.deltaTime);
             }
             foreach (MonoBehaviour b in Live().Where(b => b.started)) if (b.IsLive) Send(b, "Update");
+            StopRoutines();
             foreach (Routine r in routines.ToList())
-            {
-                if (r.owner == null || !r.owner.gameObject.activeInHierarchy) routines.Remove(r);
-                else if (r.frame != frame && clock >= r.until && !Advance(r)) routines.Remove(r);
-            }
+                if (routines.Contains(r) && r.frame != frame && clock >= r.until && !Advance(r)) routines.Remove(r);
             while (pendingDestroy.Count > 0)
             {
                 List<Object> batch = pendingDestroy.ToList();
