@@ -47,8 +47,8 @@ public static partial class FarmHost
         var output = new StringWriter(Invariant);
         Console.SetOut(output);
         try { Execute(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
-        catch (Exception e) when (!(e is TargetInvocationException)) { Console.WriteLine("error: " + e.Message); }
         catch (TargetInvocationException e) { Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
+        catch (Exception e) { Console.WriteLine("error: " + e.Message); }
         finally { Console.SetOut(console); }
         console.Write(output);
         return output.ToString();
@@ -62,14 +62,9 @@ public static partial class FarmHost
             case "load": Start(int.Parse(w[1])); break;
             case "wait": Frames(Seconds(w[1])); break;
             case "press":
-                Key(w[1], true);
-                Frames(1);
-                Key(w[1], false);
-                Frames(1);
-                break;
             case "hold":
                 Key(w[1], true);
-                Frames(Seconds(w[2]));
+                Frames(w[0] == "press" ? 1 : Seconds(w[2]));
                 Key(w[1], false);
                 Frames(1);
                 break;

@@ -31,8 +31,7 @@ public static partial class FarmHost
     static T Add<T>(GameObject go, object fields = null) where T : Component
     {
         T component = go.AddComponent<T>();
-        foreach (var p in fields?.GetType().GetProperties() ?? new System.Reflection.PropertyInfo[0])
-            SetMember(component, p.Name, p.GetValue(fields));
+        if (fields != null) Set(component, fields);
         return component;
     }
 
@@ -48,7 +47,7 @@ public static partial class FarmHost
     static T Asset<T>(string name, object fields) where T : Item, new()
     {
         var item = new T { name = name, Name = name, Icon = new Sprite { name = name } };
-        foreach (var p in fields.GetType().GetProperties()) SetMember(item, p.Name, p.GetValue(fields));
+        Set(item, fields);
         assets[name] = item;
         return item;
     }
