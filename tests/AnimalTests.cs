@@ -24,7 +24,8 @@ public class AnimalTests : HostTest
         Animals cow = Gui.Animals.Single();
         Assert.Equal(("Cow", "Cow", "1 [Sheep]"), (cow.Name, Get("Cow(Clone)", "animal"), Get("Canvas", "inventoryAnimals")));
         Assert.Contains(cow.PossiblePens.Skip(1), pen => pen.transform.position.x == Cow.transform.position.x && pen.transform.position.z == Cow.transform.position.z);
-        Assert.Equal("Sheep", Gui.InvenList.Single().transform.Find("Text (TMP)").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Single(Gui.InvenList);
+        Assert.Equal("Sheep", TileText(0));
         Play("axis MouseX -1 0.45");
         Assert.Equal("You don't have this animal", Holding(KeyCode.E, 1.5f));
         Assert.Single(Gui.Animals);

@@ -22,7 +22,7 @@ public class AuctionTests : HostTest
         Assert.Equal((cost + 10, "True", "True"), (Number("Canvas", "currentAnimalCost"), Get("HaveBet", "activeSelf"), Get("Canvas", "winningBet")));
         WinLots("Cow");
         Assert.Equal(("SOLD", "1 [Cow]"), (Get("LotCost", "text"), Get("Canvas", "inventoryAnimals")));
-        Assert.Equal("Cow", Gui.InvenList[0].transform.Find("Text (TMP)").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("Cow", TileText(0));
         Assert.Equal(1000 - Number("Canvas", "currentAnimalCost"), Gui.money);
         float money = Gui.money;
         Play("wait 2");

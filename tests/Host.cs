@@ -30,6 +30,10 @@ public abstract class HostTest
 
     protected static GUIThings Gui => UnityEngine.Object.FindObjectOfType<GUIThings>();
 
+    /// <summary>A text of the inventory tile at that index.</summary>
+    protected static string TileText(int index, string child = "Text (TMP)") =>
+        Gui.InvenList[index].transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text;
+
     /// <summary>A fresh game at the main menu, then Start Game: the Main scene with money 1000.</summary>
     protected static void StartGame()
     {

@@ -64,8 +64,7 @@ public class TravelTests : HostTest
         {
             Transform tile = Gui.InvenList[i].transform;
             Animals animal = Gui.inventoryAnimals[i];
-            Assert.Equal(animal.Name, tile.Find("Text (TMP)").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Assert.Equal("Lvl: " + animal.Level, tile.Find("Text (TMP) (1)").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(("Lvl: " + animal.Level, animal.Name), (TileText(i, "Text (TMP) (1)"), TileText(i)));
             Assert.Same(animal.Icon, tile.Find("Icon").GetComponent<UnityEngine.UI.Image>().sprite);
             Assert.Equal(i * 190f, tile.position.x - Gui.InvenList[0].transform.position.x);
         }

@@ -98,7 +98,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component
         {
             var added = (T)World.AddComponent(this, typeof(T));
-            if (!World.Building) World.Changed(new List<Behaviour>(), World.LiveBehaviours(this).Where(b => b == added).ToList());
+            if (!World.Building && added is Behaviour b && b.IsLive) World.Send(b, "OnEnable");
             return added;
         }
 

@@ -175,19 +175,24 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = FrameTime * Time.timeScale;
             clock += Time.deltaTime;
-            List<MonoBehaviour> Live() => LiveObjects().SelectMany(go => go.components).OfType<MonoBehaviour>().Where(b => b.IsLive).ToList();
-            foreach (MonoBehaviour b in Live().Where(b => !b.started))
-                if (b.IsLive && !b.started)
-                {
-                    b.started = true;
-                    Send(b, "Start");
-                }
+            // Start for behaviours not started yet, then the other messages for started ones.
+            void Each(string message, bool unstarted)
+            {
+                bool Due(MonoBehaviour b) => b.IsLive && b.started != unstarted;
+                foreach (MonoBehaviour b in LiveObjects().SelectMany(go => go.components).OfType<MonoBehaviour>().Where(Due).ToList())
+                    if (Due(b))
+                    {
+                        b.started = true;
+                        Send(b, message);
+                    }
+            }
+            Each("Start", true);
             if (Time.deltaTime > 0)
             {
-                foreach (MonoBehaviour b in Live().Where(b => b.started)) if (b.IsLive) Send(b, "FixedUpdate");
+                Each("FixedUpdate", false);
                 Physics.Step(Time.deltaTime);
             }
-            foreach (MonoBehaviour b in Live().Where(b => b.started)) if (b.IsLive) Send(b, "Update");
+            Each("Update", false);
             StopRoutines();
             foreach (Routine r in routines.ToList())
                 if (routines.Contains(r) && r.frame != frame && clock >= r.until && !Advance(r)) routines.Remove(r);
@@ -237,14 +242,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The root objects whose scene handle passes the test.</summary>
+        static List<GameObject> Roots(Func<int, bool> scene) => objects.Where(o => o.transform.parent == null && scene(o.sceneHandle)).ToList();
+
         internal static void QueueLoad(int index, LoadSceneMode mode) => pendingLoads.Add((index, mode));
 
         static void Load(int index, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
             {
-                foreach (GameObject go in objects.Where(o => o.transform.parent == null && o.sceneHandle != DontDestroyHandle).ToList())
-                    DestroyNow(go);
+                foreach (GameObject go in Roots(h => h != DontDestroyHandle)) DestroyNow(go);
                 loaded.Clear();
             }
             var scene = new Scene(nextHandle++, index, registry[index].name);
@@ -254,16 +261,14 @@ namespace UnityEngine
             try { registry[index].build(); }
             catch (Exception e) { Report(e); }
             finally { buildingHandle = 0; }
-            foreach (GameObject go in objects.Where(o => o.transform.parent == null && o.sceneHandle == scene.handle).ToList())
-                Changed(new List<Behaviour>(), LiveBehaviours(go));
+            foreach (GameObject go in Roots(h => h == scene.handle)) Changed(new List<Behaviour>(), LiveBehaviours(go));
             SceneManager.Loaded(scene, mode);
         }
 
         internal static void Unload(Scene scene)
         {
             if (!loaded.Contains(scene) || loaded.Count < 2) return;
-            foreach (GameObject go in objects.Where(o => o.transform.parent == null && o.sceneHandle == scene.handle).ToList())
-                DestroyNow(go);
+            foreach (GameObject go in Roots(h => h == scene.handle)) DestroyNow(go);
             loaded.Remove(scene);
             if (active == scene) active = loaded[0];
         }
