@@ -633,6 +633,11 @@ public class Select : MonoBehaviour
                     holdTimer = 0f;
                     holdSlider.gameObject.SetActive(false);
                     gui.GUIActive = false;
+
+                    if (!Physics.Raycast(ray, out RaycastHit hit5, pickupRange, MoveSceneLayer))
+                    {
+                        HoverText.text = string.Empty;
+                    }
                 }
 
                 else

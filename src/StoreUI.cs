@@ -168,7 +168,7 @@ public class StoreUI : MonoBehaviour
                 // place. As Back, it returns to page 0 and clears every flag.
                 if (!BackButton)
                 {
-                    MoveTF = !MoveTF;
+                    MoveTF = !gui.MoveSceneActive;
                     gui.MoveSceneActive = MoveTF;
                     StoreGUI.SetActive(!MoveTF);
 

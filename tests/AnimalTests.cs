@@ -32,6 +32,17 @@ public class AnimalTests : HostTest
     }
 
     [Fact]
+    public void ThePromptIsClearedOnceNothingIsUnderTheCrosshair()
+    {
+        StockAnimals(new[] { "Cow", "Sheep" });
+        Assert.Equal("Insert Animal: E", Get("HoverText", "text"));
+        Play("axis MouseX 1 0.9", "wait 0.1");
+        Assert.Equal("", Get("HoverText", "text"));
+        Play("hold E 1.5");
+        Assert.Equal(("", 0), (Get("HoverText", "text"), Gui.Animals.Count));
+    }
+
+    [Fact]
     public void APlacedAnimalWandersAgesAndIsHiddenAwayFromTheAnimals()
     {
         StockAnimals(new[] { "Cow" });

@@ -66,5 +66,8 @@ public class StoreTests : HostTest
         Assert.Equal(("False", "True"), (Get("MoveScenes", "activeSelf"), Get("StoreUI", "activeSelf")));
         Play("call Canvas ToggleBools 4", "call Canvas ToggleBools -1");
         Assert.Equal("4 [False, False, False, False]", Get("Canvas", "ActiveBools"));
+        Play("call Canvas ExitButton", "call Canvas SwitchToHome", "wait 5", "call Canvas SwitchToStore", "wait 5");
+        Play("call Canvas ExitButton", "wait 0.02");
+        Assert.Equal(("True", "False"), (Get("MoveScenes", "activeSelf"), Get("StoreUI", "activeSelf")));
     }
 }
