@@ -217,11 +217,12 @@ public class Auction : MonoBehaviour
 
    
     /// <summary>
-    /// Fills up to maxAuctionRosterSize, taking only animals that are not already in the roster.
+    /// Fills up to maxAuctionRosterSize, taking only animals that are not already in the roster,
+    /// so it stops at the number of distinct possible animals.
     /// </summary>
     void FillAuctionRoster()
     {
-        while (auctionRoster.Count < maxAuctionRosterSize)
+        while (auctionRoster.Count < Mathf.Min(maxAuctionRosterSize, new HashSet<Animals>(possibleAuctionRoster).Count))
         {
             Animals newAnimal = GetRandomAnimal();
             auctionRoster.Add(newAnimal);
@@ -372,8 +373,9 @@ public class Auction : MonoBehaviour
             
             if (startBetting)
             {
+                GameObject lot = currentAnimalObject;
                 // Up to 40 over the base cost they bid after 1 to 5 seconds; up to 100 over, after
-                // a further 2 to 10 seconds.
+                // a further 2 to 10 seconds. A later bid is dropped once that lot has closed.
                 if (currentAnimalCost <= currentAnimal.cost + 40)
                 {
                     currentAnimalCost += 10;
@@ -389,6 +391,7 @@ public class Auction : MonoBehaviour
 
                     float randomTimeAfterInitialBet = Random.Range(2f, 10f);
                     yield return new WaitForSeconds(randomTimeAfterInitialBet);
+                    if (!startBetting || lot != currentAnimalObject) continue;
                     currentAnimalCost += 10;
                     winningBet = false;
                     timer = 0;
@@ -399,6 +402,7 @@ public class Auction : MonoBehaviour
                 {
                     float randomTimeAfterInitialBet = Random.Range(5f, 20f);
                     yield return new WaitForSeconds(randomTimeAfterInitialBet);
+                    if (!startBetting || lot != currentAnimalObject) continue;
                     currentAnimalCost += 10;
                     winningBet = false;
                     timer = 0;

@@ -427,11 +427,12 @@ public class GUIThings : MonoBehaviour
             canvasGroup.alpha = lerpedAlpha;
             currentTime += Time.deltaTime;
             // Lerp reaches exactly 0 only when t is 1, which the loop condition excludes, so this
-            // early exit seldom fires; GUIActive then stays true.
+            // early exit seldom fires; GUIActive is cleared after the loop instead.
             if (Mathf.Approximately(lerpedAlpha, 0) && firstDone == true){GUIActive = false;break;}
             yield return null;
         }
 
+        GUIActive = false;
         ResetPOVBool = false;
         fadeRunning = false;
 
@@ -529,7 +530,8 @@ public class GUIThings : MonoBehaviour
         }
         ResetPOVScene = false;
         noInventory = false;
-        SceneManager.UnloadSceneAsync(currentScene);
+        // The old scene stays active until its unload is done, so the cursor is set after it.
+        yield return SceneManager.UnloadSceneAsync(currentScene);
         // If a second Canvas-tagged object exists once the player is back home, it is hidden so it
         // is not drawn over this persistent canvas.
         GameObject temp = GameObject.FindGameObjectWithTag("Canvas");

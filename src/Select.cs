@@ -225,8 +225,9 @@ public class Select : MonoBehaviour
             }
         }
         
+        // The last level has no next one to upgrade to.
         if (Physics.Raycast(ray, out RaycastHit hit, pickupRange, SelectBarnLayer)
-            && GUIThings.AtHomeStatic == true)
+            && GUIThings.AtHomeStatic == true && CurrentBarnLevel + 1 < CurrentBarn.Length)
         {
             if(gui.money >= CurrentBarnObject.cost)
             {

@@ -130,10 +130,11 @@ public class StoreUI : MonoBehaviour
 
                 SellText.text = itemStrings;
                 SellButtonText.text = currentSell.ToString();
-                // The sale pays out once and then empties sellIndex, so later frames show "You
-                // Have Nothing To Sell" even while flag 1 stays set.
+                // The sale pays out once, empties sellIndex and clears flag 1, so items queued
+                // later wait for their own confirmation.
                 if (ActiveBools[1])
                 {
+                    ActiveBools[1] = false;
                     gui.money += currentSell; // Add the total selling price to the current money amount
 
                     // Clear the sell index dictionary for the next selling event

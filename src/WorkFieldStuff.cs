@@ -389,7 +389,9 @@ public class WorkFieldStuff : MonoBehaviour
                     if ((bool)crop.Ready == true && crop.crop.tag == CurrentAttach.GetComponent<Tags>().tagStringSecondary)
                     {
                         // Destroy takes effect at the end of the frame, so crop.crop is still
-                        // readable below.
+                        // readable below. Hiding it now keeps another part's ray from harvesting it
+                        // again this frame.
+                        crop.gameObject.SetActive(false);
                         Destroy(crop.gameObject);
                         if (!gui.sellIndex.ContainsKey(crop.crop.sellItem))
                         {

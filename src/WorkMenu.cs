@@ -17,6 +17,7 @@ public class WorkMenu : MonoBehaviour
     bool StopMenu;
     public Slider sensSlider;
     bool state;
+    bool cachedBool;
 
    void Start()
     {
@@ -42,11 +43,10 @@ public class WorkMenu : MonoBehaviour
 
     private void WorkAfterStart()
     {
-        // Saved before Escape clears MoveSceneActive. Since it is read again every frame, on
-        // resume it holds the value from that frame, not the one from before the pause.
-        bool cachedBool = gui.MoveSceneActive;
         if (Input.GetKeyDown(KeyCode.Escape) && StopMenu == false)
         {
+            // Saved before Escape clears MoveSceneActive, and given back on resume.
+            cachedBool = gui.MoveSceneActive;
             gui.MoveSceneActive = false;
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;

@@ -14,6 +14,7 @@ public class AuctionTests : HostTest
     public void LotsAreBidOnWonOrLostAndTheRosterRefillsWhenEmpty()
     {
         ArriveAtAuction();
+        Play("set Canvas maxAuctionRosterSize 4");
         Assert.Equal(("Cow", "Current Level: One", "Cost: 100"), (Get("LotName", "text"), Get("LotLevel", "text"), Get("LotCost", "text")));
         Play("wait 6");
         Assert.True(Number("Canvas", "currentAnimalCost") > 100);

@@ -35,14 +35,16 @@ public class BarnTests : HostTest
     }
 
     [Fact]
-    public void LettingGoEarlyChargesNothingAndTooLittleMoneyShowsNotEnoughMoney()
+    public void LettingGoEarlyChargesNothingTooLittleMoneyShowsNotEnoughMoneyAndTheLastLevelHasNoUpgrade()
     {
         StartGame();
         Play("hold E 1.5");
         Assert.Equal(("1000", "False", "Barn1(Clone)"), (Get("Canvas", "money"), Get("HoldSlider", "activeSelf"), Get("Player", "CurrentBarnObj")));
-        Play("hold E 2.5", "wait 4", "hold E 3.5", "wait 4");
-        Assert.Equal(("600", "Barn3(Clone)"), (Get("Canvas", "money"), Get("Player", "CurrentBarnObj")));
+        Play("set Canvas money 50");
         Assert.Equal("Not Enough Money", Holding(KeyCode.E, 3));
-        Assert.Equal(("600", "Barn3(Clone)"), (Get("Canvas", "money"), Get("Player", "CurrentBarnObj")));
+        Play("set Canvas money 200000", "hold E 2.5", "wait 4", "hold E 3.5", "wait 4");
+        Assert.Equal(("199600", "Barn3(Clone)"), (Get("Canvas", "money"), Get("Player", "CurrentBarnObj")));
+        Assert.Equal("", Holding(KeyCode.E, 3));
+        Assert.Equal(("199600", "Barn3(Clone)"), (Get("Canvas", "money"), Get("Player", "CurrentBarnObj")));
     }
 }

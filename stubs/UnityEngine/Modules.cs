@@ -39,7 +39,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => World.QueueLoad(sceneBuildIndex, mode);
 
-        public static void UnloadSceneAsync(Scene scene) => World.Unload(scene);
+        public static AsyncOperation UnloadSceneAsync(Scene scene) => World.QueueUnload(scene);
 
         internal static void Loaded(Scene scene, LoadSceneMode mode)
         {

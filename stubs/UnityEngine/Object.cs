@@ -242,4 +242,10 @@ namespace UnityEngine
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
+
+    /// <summary>A scene unload that is done at the end of the frame; a coroutine can wait for it.</summary>
+    public class AsyncOperation
+    {
+        internal bool done;
+    }
 }

@@ -22,11 +22,12 @@ namespace UnityEngine
         internal static int frame;
         internal static double clock;
 
-        // Scenes: registered builders, loaded scenes, the active one and the loads waiting for the
-        // end of the frame.
+        // Scenes: registered builders, loaded scenes, the active one and the loads and unloads
+        // waiting for the end of the frame.
         internal static readonly Dictionary<int, (string name, Action build)> registry = new Dictionary<int, (string, Action)>();
         internal static readonly List<Scene> loaded = new List<Scene>();
         static readonly List<(int index, LoadSceneMode mode)> pendingLoads = new List<(int, LoadSceneMode)>();
+        static readonly List<(Scene scene, AsyncOperation operation)> pendingUnloads = new List<(Scene, AsyncOperation)>();
         internal static Scene active;
         static int nextHandle = 1, buildingHandle;
 
@@ -142,6 +143,7 @@ namespace UnityEngine
             public IEnumerator body;
             public double until;
             public int frame;
+            public AsyncOperation operation;
         }
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
@@ -166,6 +168,7 @@ namespace UnityEngine
             }
             r.frame = frame;
             r.until = r.body.Current is WaitForSeconds wait ? clock + wait.seconds - 1e-6 : 0;
+            r.operation = r.body.Current as AsyncOperation;
             return true;
         }
 
@@ -195,7 +198,7 @@ namespace UnityEngine
             Each("Update", false);
             StopRoutines();
             foreach (Routine r in routines.ToList())
-                if (routines.Contains(r) && r.frame != frame && clock >= r.until && !Advance(r)) routines.Remove(r);
+                if (routines.Contains(r) && r.frame != frame && clock >= r.until && (r.operation == null || r.operation.done) && !Advance(r)) routines.Remove(r);
             while (pendingDestroy.Count > 0)
             {
                 List<Object> batch = pendingDestroy.ToList();
@@ -205,6 +208,13 @@ namespace UnityEngine
             List<(int, LoadSceneMode)> loads = pendingLoads.ToList();
             pendingLoads.Clear();
             foreach ((int index, LoadSceneMode mode) in loads) Load(index, mode);
+            List<(Scene, AsyncOperation)> unloads = pendingUnloads.ToList();
+            pendingUnloads.Clear();
+            foreach ((Scene scene, AsyncOperation operation) in unloads)
+            {
+                Unload(scene);
+                operation.done = true;
+            }
             Input.EndFrame();
         }
 
@@ -247,6 +257,13 @@ namespace UnityEngine
 
         internal static void QueueLoad(int index, LoadSceneMode mode) => pendingLoads.Add((index, mode));
 
+        internal static AsyncOperation QueueUnload(Scene scene)
+        {
+            var operation = new AsyncOperation();
+            pendingUnloads.Add((scene, operation));
+            return operation;
+        }
+
         static void Load(int index, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
@@ -284,6 +301,7 @@ namespace UnityEngine
             registry.Clear();
             loaded.Clear();
             pendingLoads.Clear();
+            pendingUnloads.Clear();
             active = default;
             frame = 0;
             clock = 0;
