@@ -143,7 +143,6 @@ namespace UnityEngine
             public IEnumerator body;
             public double until;
             public int frame;
-            public AsyncOperation operation;
         }
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
@@ -168,7 +167,6 @@ namespace UnityEngine
             }
             r.frame = frame;
             r.until = r.body.Current is WaitForSeconds wait ? clock + wait.seconds - 1e-6 : 0;
-            r.operation = r.body.Current as AsyncOperation;
             return true;
         }
 
@@ -198,7 +196,7 @@ namespace UnityEngine
             Each("Update", false);
             StopRoutines();
             foreach (Routine r in routines.ToList())
-                if (routines.Contains(r) && r.frame != frame && clock >= r.until && (r.operation == null || r.operation.done) && !Advance(r)) routines.Remove(r);
+                if (routines.Contains(r) && r.frame != frame && clock >= r.until && !(r.body.Current is AsyncOperation { done: false }) && !Advance(r)) routines.Remove(r);
             while (pendingDestroy.Count > 0)
             {
                 List<Object> batch = pendingDestroy.ToList();
