@@ -147,8 +147,6 @@ public class AnimalScript : AnimalBehavior
     {
         target = GameObject.FindGameObjectWithTag("Main").transform;
         cam = FindObjectOfType<Camera>();
-        
-            Vector3 camPos = target.position + Vector3.up * 2;
 
             // Points the text along the camera's facing direction so it reads as a billboard.
             textMesh.transform.LookAt(textMesh.transform.position + cam.transform.rotation * Vector3.forward, cam.transform.rotation * Vector3.up); 
@@ -162,8 +160,7 @@ public class AnimalScript : AnimalBehavior
         // if none is found, the timer still resets.
         if (NavMesh.SamplePosition(Random.insideUnitSphere * wanderRadius + transform.position, out NavMeshHit hit, wanderRadius, NavMesh.AllAreas))
         {
-            Vector3 target = hit.position;
-            navMeshAgent.SetDestination(target);
+            navMeshAgent.SetDestination(hit.position);
         }
 
         timer = 0;

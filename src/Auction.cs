@@ -224,8 +224,7 @@ public class Auction : MonoBehaviour
     {
         while (auctionRoster.Count < Mathf.Min(maxAuctionRosterSize, new HashSet<Animals>(possibleAuctionRoster).Count))
         {
-            Animals newAnimal = GetRandomAnimal();
-            auctionRoster.Add(newAnimal);
+            auctionRoster.Add(GetRandomAnimal());
         }
     }
     Animals GetRandomAnimal()
@@ -256,9 +255,7 @@ public class Auction : MonoBehaviour
         // list.
         availibleAnimals.Sort((a, b) => a.Level.CompareTo(b.Level));
 
-        int abc = Random.Range(0, availibleAnimals.Count);
-
-        return availibleAnimals[abc];
+        return availibleAnimals[Random.Range(0, availibleAnimals.Count)];
     }
     void WorkGUI()
     {

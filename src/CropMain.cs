@@ -32,8 +32,7 @@ public class CropMain : MonoBehaviour
             Destroy(cropObject);
             growTime = 0;
             currentCropPrefab += 1;
-            GameObject work = Instantiate(crop.Prefabs[currentCropPrefab], this.gameObject.transform);
-            cropObject = work;
+            cropObject = Instantiate(crop.Prefabs[currentCropPrefab], this.gameObject.transform);
             cropObject.transform.SetParent(this.gameObject.transform);
         }
         // Ready means the last stage, index 3, has been reached.

@@ -430,9 +430,7 @@ public class Select : MonoBehaviour
                 if (hit3.collider.CompareTag("AnimalCow") || hit3.collider.CompareTag("AnimalSheep")
                     || hit3.collider.CompareTag("AnimalChicken"))
                 {
-                    AnimalScript CheckScript = hit3.collider.GetComponent<AnimalScript>();
-
-                    CheckScript = hit3.collider.transform.parent.GetComponent<AnimalScript>();
+                    AnimalScript CheckScript = hit3.collider.transform.parent.GetComponent<AnimalScript>();
 
                     Food foodTarget = null;
                     List<Food> TempList = new List<Food>() { };

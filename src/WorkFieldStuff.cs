@@ -149,10 +149,8 @@ public class WorkFieldStuff : MonoBehaviour
             case "Combine":
                 if(currentAttachObject != null)
                 {
-                    int layerIndex3 = 3;
-                    int layerIndex10 = 10;
                     // Bits 3 and 10 give 8 + 1024 = 1032.
-                    int layerMask = (1 << layerIndex3) | (1 << layerIndex10);
+                    int layerMask = (1 << 3) | (1 << 10);
                     // While the header is carried or within pickup reach, its collider ignores
                     // those layers and gravity is off. Otherwise it collides with them and falls.
                     if (HeaderOn || PickUpAbleHeader())
@@ -386,7 +384,7 @@ public class WorkFieldStuff : MonoBehaviour
                         crop = hit.collider.GetComponentInParent<CropMain>();
                     }
                     // A Dirt collider must have CropMain on itself or on a parent.
-                    if ((bool)crop.Ready == true && crop.crop.tag == CurrentAttach.GetComponent<Tags>().tagStringSecondary)
+                    if (crop.Ready == true && crop.crop.tag == CurrentAttach.GetComponent<Tags>().tagStringSecondary)
                     {
                         // Destroy takes effect at the end of the frame, so crop.crop is still
                         // readable below. Hiding it now keeps another part's ray from harvesting it
@@ -406,7 +404,7 @@ public class WorkFieldStuff : MonoBehaviour
                     {
                         TextTimer(0,"Wrong Header",HeaderText);
                     }
-                    else if((bool)crop.Ready != true)
+                    else if(crop.Ready != true)
                     {
                         TextTimer(0, "Cannot Harvest Yet", HeaderText);
                     }
