@@ -59,8 +59,8 @@ public class GUIThings : MonoBehaviour
     public Dictionary<InventoryItems, int> sellIndex = new Dictionary<InventoryItems, int>();
     public Dictionary<Crops, int> seeds = new Dictionary<Crops, int>();
     /// <summary>
-    /// Seed cap per crop; StoreUI.GetSeeds checks the literal 3600 rather than this field, so the
-    /// two must be kept equal by hand.
+    /// Seed cap per crop, checked by StoreUI.GetSeeds and used as the full mark of the planter's
+    /// seed slider.
     /// </summary>
     public int seedMax = 3600;
     public bool MoveSceneActive;

@@ -81,7 +81,7 @@ public class StoreUI : MonoBehaviour
         }
     }
     /// <summary>
-    /// A crop already held is bought only while the total stays at or below 3600. WorkFood has
+    /// A crop already held is bought only while the total stays at or below seedMax. WorkFood has
     /// already added the 200, so the assignment afterwards writes the same total again.
     /// </summary>
     public void GetSeeds(Crops crops)
@@ -92,7 +92,7 @@ public class StoreUI : MonoBehaviour
             if(gui.seeds.ContainsKey(crops))
             {
                 int count = gui.seeds[crops] + add;
-                if(count <= 3600)
+                if(count <= gui.seedMax)
                 {
                     gui.WorkFood(crops);
                     gui.money -= crops.cost;

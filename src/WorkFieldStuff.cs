@@ -273,11 +273,12 @@ public class WorkFieldStuff : MonoBehaviour
         }
     }
     /// <summary>
-    /// Maps the stock count onto 0..1. For example, 1800 seeds gives 0.5, and 3600 or more gives 1.
+    /// Maps the stock count onto 0..1 as a share of seedMax. For example, with a seedMax of 3600,
+    /// 1800 seeds gives 0.5, and 3600 or more gives 1.
     /// </summary>
     void OnSliderValueChanged(float Value)
     {
-        slider.value = Mathf.Clamp01(Value / 3600);
+        slider.value = Mathf.Clamp01(Value / gui.seedMax);
     }
     /// <summary>
     /// One downward ray per part. A seed is planted only where ground is hit and no Dirt collider
