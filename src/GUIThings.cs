@@ -105,7 +105,7 @@ public class GUIThings : MonoBehaviour
 
     private void Update()
     {
-        MoneyCounterVoid();
+        UpdateMoneyCounter();
         OpenInventory();
         ResetPOV();
         WorkGUI();
@@ -163,7 +163,7 @@ public class GUIThings : MonoBehaviour
         }
     }
 
-    private void MoneyCounterVoid()
+    private void UpdateMoneyCounter()
     {
         MoneyCounter.text = money.ToString();
     }
@@ -307,7 +307,7 @@ public class GUIThings : MonoBehaviour
         }
         
     }
-    private void IDEK()
+    private void KeepGUIActiveDuringSceneChange()
     {
         if (ResetPOVScene)
         {
@@ -367,11 +367,7 @@ public class GUIThings : MonoBehaviour
         extra = FindObjectOfType<ExtraUIStuff>();
         menu = GetComponent<WorkMenu>();
     }
-    /// <summary>
-    /// Overload that takes an int: it loads a scene by build index. It is not the sceneLoaded
-    /// handler, which is the Scene overload further down.
-    /// </summary>
-    private void OnSceneLoaded(int scene, LoadSceneMode mode)
+    private void LoadScene(int scene, LoadSceneMode mode)
     {
         SceneManager.LoadScene(scene, mode);
     }
@@ -500,7 +496,7 @@ public class GUIThings : MonoBehaviour
             item.SetActive(false);
         }
 
-        OnSceneLoaded(scene, LoadSceneMode.Additive);
+        LoadScene(scene, LoadSceneMode.Additive);
         yield return new WaitForSeconds(2);
         // Objects tagged Auction are destroyed by hand, since some of them outlive the scene
         // unload.
@@ -534,12 +530,12 @@ public class GUIThings : MonoBehaviour
         yield return SceneManager.UnloadSceneAsync(currentScene);
         // If a second Canvas-tagged object exists once the player is back home, it is hidden so it
         // is not drawn over this persistent canvas.
-        GameObject temp = GameObject.FindGameObjectWithTag("Canvas");
-        if (temp != this.gameObject)
+        GameObject otherCanvas = GameObject.FindGameObjectWithTag("Canvas");
+        if (otherCanvas != this.gameObject)
         {
             if (AtHomeStatic == true)
             {
-                temp.SetActive(false);
+                otherCanvas.SetActive(false);
             }
         }
         WorkMouseStartStuff();

@@ -137,9 +137,9 @@ public class Select : MonoBehaviour
             CurrentBarnObject = CurrentBarn[CurrentBarnLevel];
         }
         
-        int VarName = SceneManager.GetActiveScene().buildIndex;
+        int buildIndex = SceneManager.GetActiveScene().buildIndex;
 
-        if (VarName == 3 || VarName == 5)
+        if (buildIndex == 3 || buildIndex == 5)
         {
             HoverText.text = string.Empty;
         }
@@ -287,7 +287,7 @@ public class Select : MonoBehaviour
             }
         }
 
-        else if (Physics.Raycast(ray, out RaycastHit hit2, pickupRange, MoveSceneLayer))
+        else if (Physics.Raycast(ray, out _, pickupRange, MoveSceneLayer))
         {
             HoverText.text = "Exit: E";
 
@@ -321,9 +321,9 @@ public class Select : MonoBehaviour
         if (GUIThings.AtAnimalsStatic == true)
         {
             string WorkStatus = string.Empty;
-            string WorkStatus2 = string.Empty;
+            string FeedStatus = string.Empty;
 
-            string WorkStatus3 = string.Empty;
+            string InsertStatus = string.Empty;
 
             if (Physics.Raycast(ray, out RaycastHit hit3, pickupRange, InsertLayer)
             && GUIThings.AtAnimalsStatic == true)
@@ -353,7 +353,7 @@ public class Select : MonoBehaviour
 
                     if (AnimalTarget != null && AnimalTarget.tag == hit3.collider.tag && TempList.Count > 0)
                     {
-                        WorkStatus3 = "Insert Animal: E";
+                        InsertStatus = "Insert Animal: E";
 
                         if (Input.GetKey(KeyCode.E))
                         {
@@ -363,7 +363,7 @@ public class Select : MonoBehaviour
                             holdTimer += Time.deltaTime;
                             OnSliderValueChanged(holdTimeRequired);
 
-                            WorkStatus3 = "Inserting Animal";
+                            InsertStatus = "Inserting Animal";
 
                             if (holdTimer >= holdTimeRequired)
                             {
@@ -404,12 +404,12 @@ public class Select : MonoBehaviour
 
                     else if (Input.GetKey(KeyCode.E))
                     {
-                        WorkStatus3 = "You don't have this animal";
+                        InsertStatus = "You don't have this animal";
                     }
 
                     else
                     {
-                        WorkStatus3 = string.Empty;
+                        InsertStatus = string.Empty;
                     }
                 }
 
@@ -422,7 +422,7 @@ public class Select : MonoBehaviour
 
                 else
                 {
-                    WorkStatus3 = string.Empty;
+                    InsertStatus = string.Empty;
                 }
 
                 // Placed animals carry an Animal-prefixed tag on a child collider. Their
@@ -523,7 +523,7 @@ public class Select : MonoBehaviour
 
                         if(TempList.Count > 0)
                         {
-                            WorkStatus2 = CheckScript.animal.BeforeFeedMessage;
+                            FeedStatus = CheckScript.animal.BeforeFeedMessage;
 
                             if (Input.GetKey(KeyCode.Q))
                             {
@@ -538,7 +538,7 @@ public class Select : MonoBehaviour
                                 // collecting.
                                 OnSliderValueChanged(CheckScript.animal.WorkTime);
 
-                                WorkStatus2 = CheckScript.animal.FeedMessage;
+                                FeedStatus = CheckScript.animal.FeedMessage;
 
                                 if (holdTimer >= CheckScript.animal.WorkTime)
                                 {
@@ -561,7 +561,7 @@ public class Select : MonoBehaviour
 
                         else if (Input.GetKey(KeyCode.Q))
                         {
-                            WorkStatus2 = "You don't have this type of food";
+                            FeedStatus = "You don't have this type of food";
 
                             holdTimer = 0f;
                             holdSlider.gameObject.SetActive(false);
@@ -571,7 +571,7 @@ public class Select : MonoBehaviour
 
                         else
                         {
-                            WorkStatus2 = string.Empty;
+                            FeedStatus = string.Empty;
                         }
 
                         // The animal is flagged as worked on only while E or Q is held.
@@ -592,34 +592,34 @@ public class Select : MonoBehaviour
                 else
                 {
                     WorkStatus = string.Empty;
-                    WorkStatus2 = string.Empty;
+                    FeedStatus = string.Empty;
                 }
 
                 // The insert prompt takes priority. Otherwise the work and feed lines are shown,
                 // stacked when both are present.
-                if (WorkStatus3 != string.Empty &&
-                    Physics.Raycast(ray, out RaycastHit hit30, pickupRange, InsertLayer))
+                if (InsertStatus != string.Empty &&
+                    Physics.Raycast(ray, out _, pickupRange, InsertLayer))
                 {
-                    HoverText.text = WorkStatus3;
+                    HoverText.text = InsertStatus;
                 }
 
-                else if (WorkStatus != string.Empty && WorkStatus2 != string.Empty)
+                else if (WorkStatus != string.Empty && FeedStatus != string.Empty)
                 {
-                    HoverText.text = WorkStatus + "\n" + WorkStatus2;
+                    HoverText.text = WorkStatus + "\n" + FeedStatus;
                 }
 
-                else if (WorkStatus != string.Empty && WorkStatus2 == string.Empty)
+                else if (WorkStatus != string.Empty && FeedStatus == string.Empty)
                 {
                     HoverText.text = WorkStatus;
                 }
 
-                else if (WorkStatus2 != string.Empty && WorkStatus == string.Empty)
+                else if (FeedStatus != string.Empty && WorkStatus == string.Empty)
                 {
-                    HoverText.text = WorkStatus2;
+                    HoverText.text = FeedStatus;
                 }
 
-                else if (WorkStatus2 == string.Empty && WorkStatus == string.Empty &&
-                    WorkStatus3 == string.Empty)
+                else if (FeedStatus == string.Empty && WorkStatus == string.Empty &&
+                    InsertStatus == string.Empty)
                 {
                     HoverText.text = string.Empty;
                 }
@@ -633,7 +633,7 @@ public class Select : MonoBehaviour
                     holdSlider.gameObject.SetActive(false);
                     gui.GUIActive = false;
 
-                    if (!Physics.Raycast(ray, out RaycastHit hit5, pickupRange, MoveSceneLayer))
+                    if (!Physics.Raycast(ray, out _, pickupRange, MoveSceneLayer))
                     {
                         HoverText.text = string.Empty;
                     }
@@ -642,8 +642,8 @@ public class Select : MonoBehaviour
                 else
                 {
                     WorkStatus = string.Empty;
-                    WorkStatus2 = string.Empty;
-                    WorkStatus3 = string.Empty;
+                    FeedStatus = string.Empty;
+                    InsertStatus = string.Empty;
                 }
             }
 
@@ -652,7 +652,7 @@ public class Select : MonoBehaviour
         else
         {
             if (GUIThings.AtAnimalsStatic == true &&
-               !Physics.Raycast(ray, out RaycastHit hit4, pickupRange, MoveSceneLayer))
+               !Physics.Raycast(ray, out _, pickupRange, MoveSceneLayer))
             {
                 holdTimer = 0f;
                 holdSlider.gameObject.SetActive(false);
