@@ -229,20 +229,20 @@ public class Auction : MonoBehaviour
     }
     Animals GetRandomAnimal()
     {
-        List<Animals> availibleAnimals = new List<Animals>();
+        List<Animals> availableAnimals = new List<Animals>();
 
         
         foreach (Animals animal in possibleAuctionRoster)
         {
             if (!auctionRoster.Contains(animal))
             {
-                availibleAnimals.Add(animal);
+                availableAnimals.Add(animal);
             }
         }
 
         // When every possible animal is already listed, the roster is cleared and refilled from
         // scratch.
-        if (availibleAnimals.Count == 0)
+        if (availableAnimals.Count == 0)
         {
             auctionRoster.Clear();
 
@@ -253,9 +253,9 @@ public class Auction : MonoBehaviour
 
         // The sort leaves the pick unchanged because the index below is random across the whole
         // list.
-        availibleAnimals.Sort((a, b) => a.Level.CompareTo(b.Level));
+        availableAnimals.Sort((a, b) => a.Level.CompareTo(b.Level));
 
-        return availibleAnimals[Random.Range(0, availibleAnimals.Count)];
+        return availableAnimals[Random.Range(0, availableAnimals.Count)];
     }
     void WorkGUI()
     {

@@ -35,7 +35,7 @@ public class Movement : MonoBehaviour
     void Update()
     {
         inputs();
-        GroundedT();
+        CheckGrounded();
     }
     private void FixedUpdate()
     {
@@ -47,7 +47,7 @@ public class Movement : MonoBehaviour
         }
 
     }
-    void GroundedT()
+    void CheckGrounded()
     {
         // The ray is only 0.5 long, so the origin must sit within that distance of the ground
         // layer.

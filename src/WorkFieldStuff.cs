@@ -43,14 +43,14 @@ public class WorkFieldStuff : MonoBehaviour
     public TextMeshProUGUI UsingText;
     public TextMeshProUGUI HeaderText;
     public TextMeshProUGUI HeaderTextPickup;
-    private Transform origionalTransform;
+    private Transform originalTransform;
     private float lastSpawnTime;
     public Camera cam;
     public GUIThings gui;
 
     void Start()
     {
-        origionalTransform = gameObject.transform;
+        originalTransform = gameObject.transform;
         VehicleOn = false;
         HeaderExtra = false;
         HeaderOn = false;
@@ -76,8 +76,8 @@ public class WorkFieldStuff : MonoBehaviour
     {
         if(gameObject.transform.rotation == new Quaternion(0, -90, 0, 0))
         {
-            gameObject.transform.position = origionalTransform.position;
-            gameObject.transform.rotation = origionalTransform.rotation;
+            gameObject.transform.position = originalTransform.position;
+            gameObject.transform.rotation = originalTransform.rotation;
         }
         // Returning here also skips ActivateNewScene, so children keep their current active state
         // while Disabled.
@@ -224,7 +224,7 @@ public class WorkFieldStuff : MonoBehaviour
         // this and needs HeaderExtra, so that same press does not drop it again.
         if (workString == "Combine" && !HeaderOn)
         {
-            HeaderPickupAble();
+            TryPickUpHeader();
             HeaderExtra = false;
         }
         else
@@ -314,7 +314,7 @@ public class WorkFieldStuff : MonoBehaviour
     /// Z attaches the nearest Attach-tagged ancestor of a GrabTheAttach collider. Parts are then
     /// rebuilt so harvesting uses that header's parts.
     /// </summary>
-    private void HeaderPickupAble()
+    private void TryPickUpHeader()
     {
         Collider[] colliders = Physics.OverlapSphere(CombineAttachPoint.transform.position, PickUpHeaderRadius);
         foreach (var col in colliders)
@@ -342,7 +342,7 @@ public class WorkFieldStuff : MonoBehaviour
         }
     }
     /// <summary>
-    /// Same search as HeaderPickupAble but without input. It only decides the header's physics
+    /// Same search as TryPickUpHeader but without input. It only decides the header's physics
     /// state.
     /// </summary>
     private bool PickUpAbleHeader()
@@ -440,19 +440,19 @@ public class WorkFieldStuff : MonoBehaviour
         //Start
         if(Input.GetKeyDown(KeyCode.Q))
         {
-            if (SeeIfTrue("Planter"))
+            if (IsActiveRole("Planter"))
             {
                 VehicleOn = !VehicleOn;
             }
-            else if (SeeIfTrue("Combine"))
+            else if (IsActiveRole("Combine"))
             {
                 VehicleOn = !VehicleOn;
             }
         }
-        if (Input.GetKeyDown(KeyCode.R) && SeeIfTrue("Planter"))
+        if (Input.GetKeyDown(KeyCode.R) && IsActiveRole("Planter"))
         {
             MachineOn = !MachineOn;
-        }else if (Input.GetKeyDown(KeyCode.R)&& SeeIfTrue("Combine") && HeaderOn)
+        }else if (Input.GetKeyDown(KeyCode.R)&& IsActiveRole("Combine") && HeaderOn)
         {
             MachineOn = !MachineOn;
         }
@@ -467,7 +467,7 @@ public class WorkFieldStuff : MonoBehaviour
             SeedActivate.SetActive(false);
         }
         //Picking seeds for planter
-        if (Input.GetKeyDown(KeyCode.Z) && SeeIfTrue("Planter"))
+        if (Input.GetKeyDown(KeyCode.Z) && IsActiveRole("Planter"))
         {
             if (gui.seeds.Count > 0)
             {
@@ -483,7 +483,7 @@ public class WorkFieldStuff : MonoBehaviour
                 SetSeedText();
             }
         } //Turning header off for combine
-        else if(Input.GetKeyDown(KeyCode.Z) && SeeIfTrue("Combine") && HeaderOn && HeaderExtra)
+        else if(Input.GetKeyDown(KeyCode.Z) && IsActiveRole("Combine") && HeaderOn && HeaderExtra)
         {
             HeaderExtra = false;
             HeaderOn = false;
@@ -493,7 +493,7 @@ public class WorkFieldStuff : MonoBehaviour
     /// <summary>
     /// True only when this object is the given role and that role is selected.
     /// </summary>
-    bool SeeIfTrue(string cTag)
+    bool IsActiveRole(string cTag)
     {
         if(workString == cTag && currentTag == cTag)
         {
@@ -552,7 +552,7 @@ public class WorkFieldStuff : MonoBehaviour
         foreach (var scripts in tagScripts)
         {
             GameObject obj = scripts.gameObject;
-            if (SeeIfTrue("Combine") && !UsingParts.Contains(obj) && HeaderOn)
+            if (IsActiveRole("Combine") && !UsingParts.Contains(obj) && HeaderOn)
             {
                 if (scripts.tagStringSecondary == CurrentAttach.GetComponent<Tags>().tagStringSecondary && scripts.tagString == workString)
                 {

@@ -17,7 +17,7 @@ public class WorkMenu : MonoBehaviour
     bool StopMenu;
     public Slider sensSlider;
     bool state;
-    bool cachedBool;
+    bool cachedMoveSceneActive;
 
    void Start()
     {
@@ -46,7 +46,7 @@ public class WorkMenu : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape) && StopMenu == false)
         {
             // Saved before Escape clears MoveSceneActive, and given back on resume.
-            cachedBool = gui.MoveSceneActive;
+            cachedMoveSceneActive = gui.MoveSceneActive;
             gui.MoveSceneActive = false;
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
@@ -58,7 +58,7 @@ public class WorkMenu : MonoBehaviour
         else if (Input.GetKeyDown(KeyCode.Escape) && StopMenu == true)
         {
             gui.WorkMouseStartStuff();
-            gui.MoveSceneActive = cachedBool;
+            gui.MoveSceneActive = cachedMoveSceneActive;
             Menu.SetActive(false);
             StopMenu = false;
             Time.timeScale = 1;
