@@ -222,7 +222,8 @@ public class Auction : MonoBehaviour
     /// </summary>
     void FillAuctionRoster()
     {
-        while (auctionRoster.Count < Mathf.Min(maxAuctionRosterSize, new HashSet<Animals>(possibleAuctionRoster).Count))
+        int size = Mathf.Min(maxAuctionRosterSize, new HashSet<Animals>(possibleAuctionRoster).Count);
+        while (auctionRoster.Count < size)
         {
             auctionRoster.Add(GetRandomAnimal());
         }
