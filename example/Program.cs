@@ -92,7 +92,7 @@ public static partial class FarmHost
                 break;
             case "screen":
                 Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
-                foreach (GameObject go in UnityEngine.EngineHost.AllObjects().Where(Live))
+                foreach (GameObject go in UnityEngine.EngineHost.AllObjects().Where(go => go.activeInHierarchy))
                     foreach (Component c in go.GetComponents<Component>())
                         if (c is TMP_Text text && !string.IsNullOrEmpty(text.text)) Console.WriteLine(go.name + ": " + text.text.Replace("\n", "\\n"));
                         else if (c is Slider slider) Console.WriteLine(go.name + ": " + Show(slider.value));
@@ -111,13 +111,11 @@ public static partial class FarmHost
 
     static void Key(string name, bool pressed) => UnityEngine.EngineHost.SetKey(Enum.Parse<KeyCode>(name), pressed);
 
-    static bool Live(GameObject go) => go.activeSelf && (go.transform.parent == null || Live(go.transform.parent.gameObject));
-
     /// <summary>The object of that name: live ones first, inactive ones too.</summary>
     static GameObject Named(string name)
     {
         var named = UnityEngine.EngineHost.AllObjects().Where(go => go.name == name).ToList();
-        return named.FirstOrDefault(Live) ?? named.FirstOrDefault() ?? throw new ArgumentException("no object " + name);
+        return named.FirstOrDefault(go => go.activeInHierarchy) ?? named.FirstOrDefault() ?? throw new ArgumentException("no object " + name);
     }
 
     static MemberInfo Member(System.Type type, string name)

@@ -78,8 +78,7 @@ namespace UnityEngine
         }
 
         public bool activeSelf => active;
-        internal bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        internal int SceneHandle => transform.root.gameObject.sceneHandle;
+        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {

@@ -41,7 +41,7 @@ namespace UnityEngine
         const float Gravity = 9.81f, Skin = 1e-3f;
 
         internal static IEnumerable<Collider> Colliders(int layerMask = ~0) =>
-            World.LiveObjects().Where(go => (layerMask & (1 << go.layer)) != 0).SelectMany(go => go.components.OfType<Collider>()).ToList();
+            Object.FindObjectsOfType<Collider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) =>
             Raycast(origin, direction, out _, maxDistance, layerMask);
@@ -100,7 +100,7 @@ namespace UnityEngine
         /// <summary>Moves rigidbodies by their velocity, then applies forces, gravity and drag; agents walk on.</summary>
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in World.LiveObjects().SelectMany(go => go.components.OfType<Rigidbody>()).ToList())
+            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
             {
                 Transform root = rb.transform;
                 Vector3 before = root.position, p = before + rb.velocity * dt;
@@ -115,7 +115,7 @@ namespace UnityEngine
                 rb.force = Vector3.zero;
                 root.position = p;
             }
-            foreach (NavMeshAgent agent in World.LiveObjects().SelectMany(go => go.components.OfType<NavMeshAgent>()).Where(a => a.IsLive).ToList())
+            foreach (NavMeshAgent agent in Object.FindObjectsOfType<NavMeshAgent>().Where(a => a.IsLive).ToList())
                 agent.Walk(dt);
         }
     }

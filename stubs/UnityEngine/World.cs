@@ -36,17 +36,12 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> LiveObjects() => objects.Where(go => go.activeInHierarchy).ToList();
 
-        internal static List<Behaviour> LiveBehaviours(GameObject root)
-        {
-            var found = new List<Behaviour>();
-            void Walk(Transform t)
-            {
-                found.AddRange(t.gameObject.components.OfType<Behaviour>().Where(b => b.IsLive));
-                foreach (Transform child in t.children) Walk(child);
-            }
-            Walk(root.transform);
-            return found;
-        }
+        /// <summary>The object and everything under it, parents before children.</summary>
+        static IEnumerable<GameObject> Hierarchy(GameObject root) =>
+            root.transform.children.SelectMany(t => Hierarchy(t.gameObject)).Prepend(root);
+
+        internal static List<Behaviour> LiveBehaviours(GameObject root) =>
+            Hierarchy(root).SelectMany(go => go.components).OfType<Behaviour>().Where(b => b.IsLive).ToList();
 
         /// <summary>Calls OnDisable on behaviours that stopped being live and OnEnable on new ones.</summary>
         internal static void Changed(List<Behaviour> before, List<Behaviour> after)
@@ -180,7 +175,7 @@ namespace UnityEngine
             void Each(string message, bool unstarted)
             {
                 bool Due(MonoBehaviour b) => b.IsLive && b.started != unstarted;
-                foreach (MonoBehaviour b in LiveObjects().SelectMany(go => go.components).OfType<MonoBehaviour>().Where(Due).ToList())
+                foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>().Where(Due).ToList())
                     if (Due(b))
                     {
                         b.started = true;
@@ -232,13 +227,7 @@ namespace UnityEngine
             }
             GameObject go = target as GameObject ?? ((Component)target).gameObject;
             List<Behaviour> live = LiveBehaviours(go);
-            var all = new List<GameObject>();
-            void Collect(Transform t)
-            {
-                all.Add(t.gameObject);
-                foreach (Transform child in t.children) Collect(child);
-            }
-            Collect(go.transform);
+            List<GameObject> all = Hierarchy(go).ToList();
             foreach (Behaviour b in live) Send(b, "OnDisable");
             foreach (Behaviour b in all.SelectMany(o => o.components).OfType<Behaviour>()) Send(b, "OnDestroy");
             go.transform.Attach(null);
